@@ -1,0 +1,28 @@
+using Microsoft.VisualBasic;
+namespace My
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    internal class MyApplication : Microsoft.VisualBasic.ApplicationServices.ConsoleApplicationBase
+    {
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        public MyApplication()
+        {
+        }
+    }
+}
+namespace My
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    internal class MyComputer : Microsoft.VisualBasic.Devices.Computer
+    {
+
+        [System.Diagnostics.DebuggerHidden()]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        public MyComputer()
+        {
+        }
+    }
+}
