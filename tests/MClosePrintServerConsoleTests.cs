@@ -83,6 +83,8 @@ namespace ClosePrintServer.Tests
 
         private static string[] Receive(TcpListener listener)
         {
+            // Main connects before it returns: no pending connection means the job broke.
+            Assert.True(listener.Pending());
             using (TcpClient client = listener.AcceptTcpClient())
             using (var reader = new StreamReader(client.GetStream(), Encoding.GetEncoding("Windows-1252")))
             {
