@@ -33,6 +33,12 @@ namespace ClosePrintServer.Tests
 
             MClosePrintServerConsole.Main(new[] { "-pathconfig:" + config, "-port:abc" });
             Assert.Equal("CloseServer", Receive(configured)[0]);
+
+            // The given port is used even when the configuration cannot be loaded.
+            TcpListener withoutConfig = Listen();
+            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            MClosePrintServerConsole.Main(new[] { "-pathconfig:" + missing, "-port:" + PortOf(withoutConfig) });
+            Assert.Equal("CloseServer", Receive(withoutConfig)[0]);
         }
 
         [Fact]

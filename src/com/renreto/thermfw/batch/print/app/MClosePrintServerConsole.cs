@@ -103,11 +103,6 @@ namespace com.renreto.thermfw.batch.print.app
                         configManager.Path = pathConfig;
                     configManager.LoadPrintServerConfiguration();
 
-                    // Only an explicit, parsable port overrides the loaded configuration. It is
-                    // stored as text.
-                    if (port != -1)
-                        configManager.GetServerConfiguration().Port = port.ToString();
-
 
                 }
                 catch (Exception ex)
@@ -116,6 +111,11 @@ namespace com.renreto.thermfw.batch.print.app
                     // connection is still attempted. pathConfig may be null here.
                     print("Problem(s) in " + pathConfig + "\r\n" + ex.Message + "\r\n", false);
                 }
+
+                // Only an explicit, parsable port overrides the configuration, loaded or not. It
+                // is stored as text.
+                if (port != -1)
+                    configManager.GetServerConfiguration().Port = port.ToString();
 
                 print(" Host " + host, false);
                 print(" Port " + configManager.GetPort(), false);
