@@ -72,7 +72,7 @@ namespace com.renreto.thermfw.batch.print.app
                         {
                             // A port that cannot be parsed falls back to -1, so the configured
                             // port is used instead.
-                            port = (int)Conversions.ToInteger(args[i].Substring("-port:".Length));
+                            port = Conversions.ToInteger(args[i].Substring("-port:".Length));
                         }
                         catch (Exception ex)
                         {
@@ -125,7 +125,7 @@ namespace com.renreto.thermfw.batch.print.app
                 try
                 {
                     // Connects to the port as resolved above, after any command-line override.
-                    tcpClient = new TcpClient(host, (int)configManager.GetPort());
+                    tcpClient = new TcpClient(host, configManager.GetPort());
                     var encoding = Encoding.GetEncoding("Windows-1252");
                     networkStream = tcpClient.GetStream();
                     sw = new StreamWriter(networkStream, encoding);
