@@ -26,7 +26,7 @@ namespace com.renreto.thermfw.batch.print.app
         [STAThread]
         public static void Main(string[] args)
         {
-            TcpClient tcpClient=null;
+            TcpClient tcpClient;
             string host;
             NetworkStream networkStream;
             StreamWriter sw;
@@ -126,9 +126,8 @@ namespace com.renreto.thermfw.batch.print.app
                 {
                     // Connects to the port as resolved above, after any command-line override.
                     tcpClient = new TcpClient(host, configManager.GetPort());
-                    var encoding = Encoding.GetEncoding("Windows-1252");
                     networkStream = tcpClient.GetStream();
-                    sw = new StreamWriter(networkStream, encoding);
+                    sw = new StreamWriter(networkStream, Encoding.GetEncoding("Windows-1252"));
 
                     // WriteLine adds a final line break, so the server receives "CloseServer" and
                     // "FINE-FILE" as two separate lines.
