@@ -60,7 +60,7 @@ namespace com.renreto.thermfw.batch.print.app
                         {
                             host = args[i].Substring("-host:".Length);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             host = "localhost";
                         }
@@ -74,7 +74,7 @@ namespace com.renreto.thermfw.batch.print.app
                             // port is used instead.
                             port = Conversions.ToInteger(args[i].Substring("-port:".Length));
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             port = -1;
                         }
@@ -85,7 +85,7 @@ namespace com.renreto.thermfw.batch.print.app
                         {
                             pathConfig = args[i].Substring("-pathconfig:".Length);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             pathConfig = null;
                         }
